@@ -224,7 +224,7 @@ public class MenuControl : MonoBehaviour {
 	}
 
 	void OnGamePurchaseError(string msg){
-
+		purchaseMessage.text = msg;
 	}
 
 	#endregion
