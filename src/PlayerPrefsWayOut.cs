@@ -11,21 +11,25 @@ using UnityEngine;
 public static class PlayerPrefsWayOut
 {
     private static Dictionary<string, string> values;
-    private static string fileName;
+    private static string loadedFrom;
+
+    private static string FileName
+    {
+        get { return Application.persistentDataPath + "/savegame.txt"; }
+    }
 
     private static Dictionary<string, string> Values
     {
         get
         {
             // A new persistentDataPath means another save file, so it is read anew.
-            string path = Application.persistentDataPath + "/savegame.txt";
-            if (values == null || fileName != path)
+            if (values == null || loadedFrom != FileName)
             {
-                fileName = path;
+                loadedFrom = FileName;
                 values = new Dictionary<string, string>();
-                if (File.Exists(path))
+                if (File.Exists(loadedFrom))
                 {
-                    foreach (string line in File.ReadAllLines(path))
+                    foreach (string line in File.ReadAllLines(loadedFrom))
                     {
                         int split = line.IndexOf('=');
                         values[line.Substring(0, split)] = line.Substring(split + 1);
@@ -68,6 +72,6 @@ public static class PlayerPrefsWayOut
 
     public static void SaveFile()
     {
-        File.WriteAllLines(fileName, Values.Select(pair => pair.Key + "=" + pair.Value));
+        File.WriteAllLines(FileName, Values.Select(pair => pair.Key + "=" + pair.Value));
     }
 }

@@ -146,13 +146,14 @@ public class JobTests
     public void InLevel_JoypadWalksTurnsJumpsFiresAndOpensTheMenu()
     {
         Game.Launch();
-        Game.Type("click Level0", "wait 1.1", "press FireJoystick1");
+        Game.Type("click Level0", "wait 1.1", "gyro 90 0 0", "press FireJoystick1");
         Assert.False(Game.Shown("Beam"));
 
         Game.Type("release FireJoystick1", "axis Vertical 1", "wait 1", "axis Vertical 0", "axis Head Horizontal 1", "wait 1", "axis Head Horizontal 0");
         Transform player = Game.Find("Player").transform;
         Assert.InRange(player.position.z, 2.9f, 3.2f);
         Assert.InRange(player.eulerAngles.y, 69f, 72f);
+        Assert.InRange(Game.Find("Head").transform.eulerAngles.y, 69f, 72f);
         Assert.Null(Game.Find("VrModeMessagePanel"));
 
         Game.Type("press FireJoystick2");
