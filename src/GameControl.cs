@@ -253,8 +253,8 @@ public class GameControl : MonoBehaviour {
 
 		playerControl.ShowMenu(true);
 
-		//save level completed
-		PlayerPrefsWayOut.SetInt("LevelAvailableToPlay", GlobalVariables.CurrentLevel + 1);
+		//save level completed; replaying an earlier level keeps the later ones unlocked
+		PlayerPrefsWayOut.SetInt("LevelAvailableToPlay", System.Math.Max(PlayerPrefsWayOut.GetInt("LevelAvailableToPlay"), GlobalVariables.CurrentLevel + 1));
 		PlayerPrefsWayOut.SaveFile();
 
 		// Sent in milliseconds, rounded up. For example, 12.3401 s becomes 12341.

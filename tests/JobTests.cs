@@ -224,6 +224,10 @@ public class JobTests
         Assert.Contains("Scene loaded: Facility_A", Game.Type("click Restart", "wait 1.1"));
         Game.Type("key Escape", "click QuitGame", "wait 1.1");
         Assert.True(Application.isQuitting);
+
+        Game.Launch(() => Game.Unlock(2));
+        Game.Type("click Level0", "wait 1.1", "end");
+        Assert.Equal(2, PlayerPrefsWayOut.GetInt("LevelAvailableToPlay"));
     }
 
     [Fact]
