@@ -9,7 +9,7 @@ public class GlobalVariables
     /// <summary>
     /// Reads and writes Unity's XR switch directly, so setting it toggles VR at runtime.
     /// </summary>
-    public static bool VR_Enabled { get { return XRSettings.enabled ? true : false; } set { XRSettings.enabled = value ? true : false; } }
+    public static bool VR_Enabled { get { return XRSettings.enabled; } set { XRSettings.enabled = value; } }
 
 
     // Scenes
