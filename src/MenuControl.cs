@@ -282,8 +282,8 @@ public class MenuControl : MonoBehaviour {
 	void LoadGame(){
 		// The scene name is the enum member's name without its last two characters; a 9-character
 		// name loads the scene named by its first 7.
-		string currlvlSTR = ((GlobalVariables.GameLevels)GlobalVariables.CurrentLevel).ToString ();
-		SceneManager.LoadScene(currlvlSTR.Substring (0, currlvlSTR.Length - 2));
+		string levelToOpen = ((GlobalVariables.GameLevels)GlobalVariables.CurrentLevel).ToString ();
+		SceneManager.LoadScene(levelToOpen.Substring (0, levelToOpen.Length - 2));
 	}
 	#endregion
 
