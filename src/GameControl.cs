@@ -240,8 +240,8 @@ public class GameControl : MonoBehaviour {
 		gvrPointer.enabled = gvrInput.enabled = true;
 		gvrReticle.gameObject.SetActive(true);
 
-		// The last enum value is the final level. With 5 levels, indices 0–3 show the next-level
-		// panel and index 4 shows the end panel.
+		// The last enum value is the final level. With 3 levels, indices 0–1 show the next-level
+		// panel and index 2 shows the end panel.
 		if (GlobalVariables.CurrentLevel < System.Enum.GetValues(typeof(GlobalVariables.GameLevels)).Length - 1)
 		{
 			goNextLevelPanel.SetActive(true);
